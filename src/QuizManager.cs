@@ -43,7 +43,7 @@ public class QuizManager : MonoBehaviour
     [SerializeField] private List<QuizDataScriptable> quizData;
     float currentDelay = 0f;
 
-    List<Question> questions;
+    List<Question> questions = new List<Question>();
 
     Question selectedQuestion;
 
