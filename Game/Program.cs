@@ -47,7 +47,7 @@ public static class Program
         Button(null, "How to Play", menu.HowToPlay);
         Button(null, "Credits", menu.Credits);
         Button(null, "Quit", menu.QuitinGameScene);
-        menu.howToPlay = Panel("Pick a category and answer in time: right hits the enemy, wrong hits you.");
+        menu.howToPlay = Panel("Pick a category, then answer in time to hit the enemy.");
         Button(menu.howToPlay, "Back", menu.Back);
         menu.credits = Panel("A quiz battle game.");
         Button(menu.credits, "Back", menu.Back);

@@ -150,9 +150,6 @@ namespace UnityEngine
 
         public static bool quit;
 
-        /// <summary>
-        /// Forgets everything and loads the first of the scenes, in build order.
-        /// </summary>
         public static void Start(params (string name, Action create)[] buildScenes)
         {
             scenes = buildScenes.ToList();
@@ -264,9 +261,10 @@ namespace UnityEngine
                 lines.TryDequeue(out string line);
                 Frame((float)clock.Elapsed.TotalSeconds, line);
                 clock.Restart();
-                if (Screen() != shown)
+                string screen = Screen();
+                if (screen != shown)
                 {
-                    shown = Screen();
+                    shown = screen;
                     Console.WriteLine("----\n" + shown);
                 }
                 Thread.Sleep(30);
