@@ -169,7 +169,7 @@ namespace UnityEngine
             Time.deltaTime = deltaTime;
             time += deltaTime;
             Input.anyKey = input != null;
-            Screen();
+            Screen(); // numbers the buttons as shown
             int.TryParse(input, out int number);
             buttons.ElementAtOrDefault(number - 1)?.onClick.Invoke();
             Scripts(Shown()).ForEach(s => s.Send("Update"));
