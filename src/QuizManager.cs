@@ -134,11 +134,20 @@ public class QuizManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Random.Range with ints excludes the upper bound. On any failure, including an empty list, it
-    /// tries again after 0.4 s.
+    /// Random.Range with ints excludes the upper bound. A category out of questions offers another;
+    /// on any other failure it tries again after 0.4 s.
     /// </summary>
     public void SelectQuestion()
     {
+        if (questions.Count == 0)
+        {
+            if (gameStatus == GameStatus.Playing)
+            {
+                gameStatus = GameStatus.Next;
+                quizUI.ChooseAnotherCategory.SetActive(true);
+            }
+            return;
+        }
         try{
             val = UnityEngine.Random.Range(0, questions.Count);
             selectedQuestion = questions[val];

@@ -198,7 +198,7 @@ public class GameTests
     /// A won game leaves the player 200 health, enough to run a category out of questions.
     /// </summary>
     [Fact]
-    public void TheEnemyAtZeroShowsYouWinAndACategoryOutOfQuestionsWaitsForTheTimer()
+    public void TheEnemyAtZeroShowsYouWinAndACategoryOutOfQuestionsOffersAnother()
     {
         NewRound();
         for (int i = 0; i < 20 && Button("Next") == null; i++)
@@ -221,12 +221,7 @@ public class GameTests
             Answer(false);
             Wait(0.5f);
         }
-        int score = Score();
-        Answer(true);
-        Wait(0.5f);
-        Assert.Equal(score, Score());
-        Wait(5);
-        Assert.Contains("Game Over", Lines());
+        Assert.NotNull(Button("Choose another category"));
     }
 
     [Fact]

@@ -241,8 +241,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The player loop: a few dozen frames a second in real time, a console line a key press,
-        /// the screen printed whenever it changes, until end of input or Application.Quit().
+        /// The player loop in real time, until end of input or Application.Quit().
         /// </summary>
         public static void Run(TextReader input)
         {
