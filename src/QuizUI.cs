@@ -102,8 +102,7 @@ public class QuizUI : MonoBehaviour
             if (!answered)
             {
                 answered = true;
-                bool val = quizManager.Answer(btn.name);
-                if (val)
+                if (quizManager.Answer(btn.name))
                 {
                     btn.image.color = correctCol;
                 }
