@@ -173,7 +173,7 @@ public class QuizManager : MonoBehaviour
             quizUI.GameOverPanel.SetActive(true);
             healthEnemy = 100;
             healthPlayer = 100;
-            scoreCount -= scoreCount;
+            scoreCount = 0;
         }
     }
 
@@ -227,7 +227,7 @@ public class QuizManager : MonoBehaviour
                 gameStatus = GameStatus.Next; 
                 quizUI.YouWinPanel.SetActive(true);
 
-                quizUI.HealthEnemyText.text = "Health: " + 0.ToString();
+                quizUI.HealthEnemyText.text = "Health: 0";
 
                 healthEnemy = healthEnemy + scoreCount;
 
@@ -267,9 +267,9 @@ public class QuizManager : MonoBehaviour
                 win = false;
                 healthEnemy = 100;
                 healthPlayer = 100;
-                scoreCount -= scoreCount;
+                scoreCount = 0;
 
-                quizUI.HealthPlayerText.text = "Health: " + 0.ToString();
+                quizUI.HealthPlayerText.text = "Health: 0";
                 gameStatus = GameStatus.Next; 
                 quizUI.GameOverPanel.SetActive(true);
             }
