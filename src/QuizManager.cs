@@ -60,7 +60,7 @@ public class QuizManager : MonoBehaviour
     bool delay;
 
 
-    int val;
+    int questionIndex;
 
 	/// <summary>
 	/// Static so score and health carry over when the scene reloads (retry, next category). Only
@@ -104,7 +104,7 @@ public class QuizManager : MonoBehaviour
         quizUI.ScoreText.text = "Score: " + scoreCount.ToString();
         quizUI.HealthEnemyText.text = "Health: " + healthEnemy.ToString();
         quizUI.HealthPlayerText.text = "Health: " + healthPlayer.ToString();
-        val = UnityEngine.Random.Range(0, questions.Count);
+        questionIndex = UnityEngine.Random.Range(0, questions.Count);
     }
 
     /// <summary>
@@ -149,8 +149,8 @@ public class QuizManager : MonoBehaviour
             return;
         }
         try{
-            val = UnityEngine.Random.Range(0, questions.Count);
-            selectedQuestion = questions[val];
+            questionIndex = UnityEngine.Random.Range(0, questions.Count);
+            selectedQuestion = questions[questionIndex];
             quizUI.SetQuestion(selectedQuestion);
         }
         catch(Exception) {
@@ -215,7 +215,7 @@ public class QuizManager : MonoBehaviour
             quizUI.HealthEnemyText.text = "Health: " + healthEnemy.ToString();
 
             //dissapear the question
-            questions.RemoveAt(val);
+            questions.RemoveAt(questionIndex);
 
             //win condition
             if(healthEnemy <= 0)
@@ -250,7 +250,7 @@ public class QuizManager : MonoBehaviour
             int takeDamageFromEnemy = UnityEngine.Random.Range(10, 15);
 
             //dissapear the question
-            questions.RemoveAt(val);
+            questions.RemoveAt(questionIndex);
 
             //health bar of player
             healthPlayer = healthPlayer - takeDamageFromEnemy;
